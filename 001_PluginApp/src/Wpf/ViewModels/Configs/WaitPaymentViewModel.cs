@@ -1,0 +1,148 @@
+using System;
+using System.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Media;
+using System.Windows.Threading;
+using Plugin.Sdk.Wpf.ViewModels;
+using Plugin.App.Enums;
+using ReactiveUI;
+using ReactiveUI.Fody.Helpers;
+using Serilog;
+using Splat;
+
+namespace Plugin.App.Wpf.ViewModels.Configs
+{
+	/// <summary>
+	/// Cashier-side wait dialog: polls the supplied isPaid check and closes itself once payment is
+	/// confirmed or the cashier cancels.
+	/// </summary>
+	public class WaitPaymentViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger
+	{
+		private readonly CompositeDisposable _disposables;
+		
+		private readonly Serilog.ILogger _logger;
+
+		private readonly Func<bool> _isPaid;
+
+		private readonly Action _onCancel;
+
+		private readonly Action _onPaid;
+
+		public WaitPaymentViewModel(Serilog.ILogger logger, 
+			IScreen screen,
+			Func<bool> isPaid,
+			Action onCancel,
+			Action onPaid)
+		{
+			_isPaid = isPaid;
+			
+			_onCancel = onCancel;
+			
+			_onPaid = onPaid;
+			
+			_logger = logger;
+
+			HostScreen = screen;
+			
+			CancelCommand = ReactiveCommand.CreateFromObservable(Cancel);
+			
+			PaidCommand = ReactiveCommand.CreateFromObservable(Paid);
+			
+			var disposables = new CompositeDisposable();
+
+			disposables.Add(CancelCommand.ThrownExceptions.Subscribe(ex =>
+			{
+				_logger.Error(ex, ex.Message);
+			}));
+			
+			disposables.Add(PaidCommand.ThrownExceptions.Subscribe(ex =>
+			{
+				_logger.Error(ex, ex.Message);
+			}));
+			
+			// Ticks once a second from zero on the UI scheduler, so Timer shows elapsed waiting
+			// time; after 65 ticks it reads 00:01:05.
+			disposables.Add(Observable.Timer(TimeSpan.FromSeconds(0), TimeSpan.FromSeconds(1), RxApp.MainThreadScheduler)
+				.Subscribe(_ =>
+				{
+					Timer += TimeSpan.FromSeconds(1);
+				}));
+			
+			// First poll after 5 seconds, then every 3 seconds. isPaid runs on the UI scheduler,
+			// so a blocking check stalls the dialog for its duration.
+			disposables.Add(Observable.Timer(TimeSpan.FromSeconds(5), TimeSpan.FromSeconds(3), RxApp.MainThreadScheduler)
+				.Subscribe(x =>
+				{
+					var isPaid = _isPaid.Invoke();
+
+					if (isPaid)
+					{
+						// The timer keeps firing after a true result, so PaidCommand can be
+						// executed again on later ticks until the subscription ends.
+						Observable.RunAsync(PaidCommand.Execute(), CancellationToken.None);
+					}
+				}));
+
+			_disposables = disposables;
+        }
+
+		[Reactive]
+		public DrawingImage QrCodeSource { get; set; }
+
+		[Reactive]
+		public GuestQrViewState State { get; set; }
+
+		[Reactive]
+		public TimeSpan Timer { get; set; }
+
+		/// <summary>
+		/// Valid only while HostScreen is an AppRouterScreen with a view attached; the cast throws
+		/// otherwise.
+		/// </summary>
+		public Dispatcher Dispatcher => ((AppRouterScreen) HostScreen).View.Dispatcher;
+
+		public string UrlPathSegment => "GuestQrViewModel";
+
+		public IScreen HostScreen { get; }
+
+		public ReactiveCommand<Unit, Unit> CancelCommand { get; }
+		
+		public ReactiveCommand<Unit, Unit> PaidCommand { get; }
+
+		/// <summary>
+		/// Runs the cancel callback on a pool thread, then closes the dialog through the view's
+		/// dispatcher, because the window may only be touched from its own thread.
+		/// </summary>
+		public IObservable<Unit> Cancel()
+		{
+			return Observable
+				.StartAsync(() => Task.Factory
+					.StartNew(() =>
+					{
+						_onCancel.Invoke();
+
+						// Closed only after _onCancel returns, so the caller's state is set before
+						// the modal dialog releases it.
+						Dispatcher.Invoke(() => { ((AppRouterScreen) HostScreen).View.Close(); });
+					}), RxApp.MainThreadScheduler);
+		}
+		
+		/// <summary>
+		/// Same order as Cancel: the paid callback first, then the dialog is closed on the UI
+		/// thread.
+		/// </summary>
+		public IObservable<Unit> Paid()
+		{
+			return Observable
+				.StartAsync(() => Task.Factory
+					.StartNew(() =>
+					{
+						_onPaid.Invoke();
+						Dispatcher.Invoke(() => { ((AppRouterScreen) HostScreen).View.Close(); });
+					}), RxApp.MainThreadScheduler);
+		}
+    }
+}
