@@ -38,13 +38,13 @@ namespace Plugin.App.Services
 				return;
 			}
 			
-			Container.ShowDialog<MethodConfiguratorViewModel>(ProcessAttachingType.ApplicationProcess,
+			Container.ShowDialog<MethodConfiguratorViewModel>(ProcessAttachingType.ToIikoFront,
 				new NamedParameter("viewManager", viewManager));
 		}
 		
 		public void ShowUiConfiguratorDialog(IViewManager viewManager)
 		{
-			Container.ShowDialog<UiConfiguratorViewModel>(ProcessAttachingType.ApplicationProcess,
+			Container.ShowDialog<UiConfiguratorViewModel>(ProcessAttachingType.ToIikoFront,
 				new NamedParameter("viewManager", viewManager));
 		}
 		
@@ -63,7 +63,7 @@ namespace Plugin.App.Services
 				return null;
 			}
 
-			return Container.Show<GuestQrViewModel>(ProcessAttachingType.MainProcess, screen,
+			return Container.Show<GuestQrViewModel>(ProcessAttachingType.None, screen,
 				new NamedParameter("qrCodeString", qrCodeString));
 		}
 		
@@ -73,7 +73,7 @@ namespace Plugin.App.Services
 		/// </summary>
 		public void ShowWaitPaymentDialog(Func<bool> isPaid, Action onPaid, Action onCancel)
 		{
-			Container.ShowDialog<WaitPaymentViewModel>(ProcessAttachingType.ApplicationProcess,
+			Container.ShowDialog<WaitPaymentViewModel>(ProcessAttachingType.ToIikoFront,
 				new NamedParameter("isPaid", isPaid),
 				new NamedParameter("onCancel", onCancel),
 				new NamedParameter("onPaid", onPaid));

@@ -4,14 +4,14 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Threading;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 
 namespace Plugin.Sdk.Wpf.Controls
 {
     /// <summary>
     /// Holds the view to reach its Dispatcher, since Click works on a background thread.
     /// </summary>
-    public class WaitingButtonViewModel : ReactiveObject
+    public partial class WaitingButtonViewModel : ReactiveObject
     {
         private readonly WaitingButton _view;
 
@@ -31,13 +31,13 @@ namespace Plugin.Sdk.Wpf.Controls
             disposable.Add(ClickCommand.ThrownExceptions.Subscribe(_ => { }));
         }
 
-        [Reactive] public string Text { get; set; }
+        [Reactive] public partial string Text { get; set; }
 
-        [Reactive] public string Content { get; set; }
+        [Reactive] public partial string Content { get; set; }
 
-        [Reactive] public int SecondsToWait { get; set; }
+        [Reactive] public partial int SecondsToWait { get; set; }
 
-        [Reactive] public IObservable<bool> IsEnabled { get; set; }
+        [Reactive] public partial IObservable<bool> IsEnabled { get; set; }
 
         public ReactiveCommand<Unit, Unit> ClickCommand { get; set; }
 

@@ -1,7 +1,7 @@
 using Plugin.Sdk.Wpf.Extensions;
 using Plugin.Sdk.Wpf.Services;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Splat;
 using System.Reactive;
 using System.Reactive.Disposables;

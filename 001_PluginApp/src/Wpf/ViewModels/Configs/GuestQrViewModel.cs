@@ -9,9 +9,8 @@ using System.Windows.Threading;
 using Plugin.Sdk.Wpf.ViewModels;
 using Plugin.App.Enums;
 using QRCoder;
-using QRCoder.Xaml;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Serilog;
 using Splat;
 
@@ -21,7 +20,7 @@ namespace Plugin.App.Wpf.ViewModels.Configs
 	/// Customer-display view that renders the pay link as a QR code and then shows a paid or
 	/// cancelled state before closing.
 	/// </summary>
-	public class GuestQrViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger
+	public partial class GuestQrViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger
 	{
 		private readonly CompositeDisposable _disposables;
 		
@@ -66,10 +65,10 @@ namespace Plugin.App.Wpf.ViewModels.Configs
 		}
 
 		[Reactive]
-		public DrawingImage QrCodeSource { get; set; }
+		public partial DrawingImage QrCodeSource { get; set; }
 
 		[Reactive]
-		public GuestQrViewState State { get; set; }
+		public partial GuestQrViewState State { get; set; }
 
 		public Dispatcher Dispatcher => ((AppRouterScreen) HostScreen).View.Dispatcher;
 

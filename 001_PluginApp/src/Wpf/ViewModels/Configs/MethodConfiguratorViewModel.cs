@@ -12,7 +12,7 @@ using Plugin.Sdk.Wpf.Dialogs;
 using Plugin.Sdk.Wpf.Extensions;
 using Plugin.Sdk.Wpf.ViewModels;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Resto.Front.Api.UI;
 using Serilog;
 
@@ -21,7 +21,7 @@ namespace Plugin.App.Wpf.ViewModels.Configs
     /// <summary>
     /// The plugin method configuration view model.
     /// </summary>
-    public class MethodConfiguratorViewModel : ReactiveObject, IRoutableViewModel
+    public partial class MethodConfiguratorViewModel : ReactiveObject, IRoutableViewModel
     {
         /// <summary>
         /// The disposables components.
@@ -98,37 +98,37 @@ namespace Plugin.App.Wpf.ViewModels.Configs
         /// The Method service server.
         /// </summary>
         [Reactive]
-        public string Server { get; set; }
+        public partial string Server { get; set; }
 
         /// <summary>
         /// The MTD reference.
         /// </summary>
         [Reactive]
-        public string MtdRef { get; set; }
+        public partial string MtdRef { get; set; }
 
         /// <summary>
         /// Method API key.
         /// </summary>
         [Reactive]
-        public string Key { get; set; }
+        public partial string Key { get; set; }
 
         /// <summary>
         /// The Trade.
         /// </summary>
         [Reactive]
-        public long Sector { get; set; }
+        public partial long Sector { get; set; }
 
         /// <summary>
         /// The operation life period.
         /// </summary>
         [Reactive]
-        public int LifePeriod { get; set; }
+        public partial int LifePeriod { get; set; }
 
         /// <summary>
         /// The currency.
         /// </summary>
         [Reactive]
-        public int Currency { get; set; }
+        public partial int Currency { get; set; }
 
         /// <summary>
         /// The window UI dispatcher.

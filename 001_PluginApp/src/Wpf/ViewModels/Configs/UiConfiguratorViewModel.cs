@@ -8,7 +8,7 @@ using Plugin.App.Models;
 using Plugin.Sdk.Services;
 using Plugin.Sdk.Wpf.ViewModels;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Resto.Front.Api.UI;
 using Serilog;
 
@@ -17,7 +17,7 @@ namespace Plugin.App.Wpf.ViewModels.Configs
     /// <summary>
     /// The plugin UI settings configuration view model.
     /// </summary>
-    public class UiConfiguratorViewModel : ReactiveObject, IRoutableViewModel
+    public partial class UiConfiguratorViewModel : ReactiveObject, IRoutableViewModel
     {
         /// <summary>
         /// The disposables components.
@@ -80,7 +80,7 @@ namespace Plugin.App.Wpf.ViewModels.Configs
         /// The dark mode.
         /// </summary>
         [Reactive]
-        public bool DarkMode { get; set; }
+        public partial bool DarkMode { get; set; }
 
         /// <summary>
         /// The window UI dispatcher.

@@ -9,7 +9,7 @@ using System.Windows.Threading;
 using Plugin.Sdk.Wpf.ViewModels;
 using Plugin.App.Enums;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Serilog;
 using Splat;
 
@@ -19,7 +19,7 @@ namespace Plugin.App.Wpf.ViewModels.Configs
 	/// Cashier-side wait dialog: polls the supplied isPaid check and closes itself once payment is
 	/// confirmed or the cashier cancels.
 	/// </summary>
-	public class WaitPaymentViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger
+	public partial class WaitPaymentViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger
 	{
 		private readonly CompositeDisposable _disposables;
 		
@@ -90,13 +90,13 @@ namespace Plugin.App.Wpf.ViewModels.Configs
         }
 
 		[Reactive]
-		public DrawingImage QrCodeSource { get; set; }
+		public partial DrawingImage QrCodeSource { get; set; }
 
 		[Reactive]
-		public GuestQrViewState State { get; set; }
+		public partial GuestQrViewState State { get; set; }
 
 		[Reactive]
-		public TimeSpan Timer { get; set; }
+		public partial TimeSpan Timer { get; set; }
 
 		/// <summary>
 		/// Valid only while HostScreen is an AppRouterScreen with a view attached; the cast throws

@@ -1,5 +1,6 @@
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using Plugin.App.Wpf.ViewModels.Configs;
@@ -97,7 +98,7 @@ namespace Plugin.App.Wpf.Views.Configs
             SectorInput.ViewManager = ViewModel.ViewManager;
             
             // Load config.
-            ViewModel.LoadConfigCommand.Execute().RunAsync();
+            ViewModel.LoadConfigCommand.Execute().RunAsync(CancellationToken.None);
         }
     }
 }
