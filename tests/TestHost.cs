@@ -1,10 +1,20 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reactive.Disposables;
 using LazyCache;
 using LazyCache.Providers;
 using Microsoft.Extensions.Caching.Memory;
 using Resto.Front.Api;
+using Resto.Front.Api.Data.Payments;
+using Resto.Front.Api.Data.Security;
+using Resto.Front.Api.UI;
+using ReactiveUI;
 using Serilog;
+using Xunit;
+
+// The tests share PluginContext.Container, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Plugin.Tests
 {
@@ -36,5 +46,49 @@ namespace Plugin.Tests
         /// A cache of its own: CachingService() would share one static cache between the tests.
         /// </summary>
         public static IAppCache Create() => new CachingService(new MemoryCacheProvider(new MemoryCache(new MemoryCacheOptions())));
+    }
+
+    /// <summary>
+    /// The host's plugins menu and payment types.
+    /// </summary>
+    public sealed class TestOperationService : IOperationService
+    {
+        public Dictionary<string, Action<(IViewManager vm, IReceiptPrinter printer)>> Buttons { get; } =
+            new Dictionary<string, Action<(IViewManager vm, IReceiptPrinter printer)>>();
+
+        public List<IPaymentProcessor> PaymentSystems { get; } = new List<IPaymentProcessor>();
+
+        public IDisposable AddButtonToPluginsMenu(string caption, Action<(IViewManager vm, IReceiptPrinter printer)> callback)
+        {
+            Buttons.Add(caption, callback);
+            return Disposable.Create(() => Buttons.Remove(caption));
+        }
+
+        public IDisposable RegisterPaymentSystem(IPaymentProcessor paymentProcessor)
+        {
+            PaymentSystems.Add(paymentProcessor);
+            return Disposable.Create(() => PaymentSystems.Remove(paymentProcessor));
+        }
+    }
+
+    public sealed class TestViewManager : IViewManager
+    {
+        public IUser ShowCheckPermissionPopup(string permissionCode, bool ignoreCurrentUser) => null;
+
+        public string ShowKeyboard(string caption, string initialText, bool isMultiline, int maxTextLength, bool capitalize, bool isPassword) => null;
+    }
+
+    public sealed class TestPaymentDataContext : IPaymentDataContext
+    {
+        public string Data { get; private set; }
+
+        public void SetCustomData(string data) => Data = data;
+
+        public string GetCustomData() => Data;
+    }
+
+    public sealed class TestScreen : IScreen
+    {
+        public RoutingState Router => null;
     }
 }

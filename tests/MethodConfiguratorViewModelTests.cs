@@ -1,0 +1,69 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Reactive.Linq;
+using System.Windows.Input;
+using Autofac;
+using Clients.Method.Models;
+using MethodServer;
+using Plugin.App;
+using Plugin.App.Wpf.ViewModels.Configs;
+using Plugin.Sdk.Services;
+using Xunit;
+
+namespace Plugin.Tests
+{
+    public class MethodConfiguratorViewModelTests : IDisposable
+    {
+        private readonly TestIntegrationService _integration = new TestIntegrationService();
+
+        private readonly MethodConfiguratorViewModel _viewModel;
+
+        public MethodConfiguratorViewModelTests()
+        {
+            var builder = new ContainerBuilder();
+            MethodPlugin.RegisterServices(builder, new TestOperationService(), _integration);
+            PluginContext.Container = builder.Build();
+
+            _viewModel = new MethodConfiguratorViewModel(TestLogger.Create(),
+                PluginContext.Container.Resolve<BaseConfigurationService<MethodConfig>>(), new TestScreen(), new TestViewManager());
+        }
+
+        public void Dispose()
+        {
+            PluginContext.Container.Dispose();
+            _integration.Dispose();
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint) listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static MethodConfig Config(int port, string key) =>
+            new MethodConfig { Server = $"http://127.0.0.1:{port}", Sector = 42, Key = key, MtdRef = "ref", LifePeriod = 10, Currency = 643 };
+
+        [Fact]
+        public void CheckAccessToMethod_PassesWithTheServicesSectorAndKeyOnly()
+        {
+            var port = FreePort();
+
+            using (new MethodService(port, 42, "secret"))
+            {
+                Assert.True(_viewModel.CheckAccessToMethod(Config(port, "secret")));
+                Assert.False(_viewModel.CheckAccessToMethod(Config(port, "wrong")));
+            }
+        }
+
+        [Fact]
+        public void CheckAccessToMethod_FailsWhenNothingListensOrServerIsNoUrl()
+        {
+            Assert.False(_viewModel.CheckAccessToMethod(Config(FreePort(), "secret")));
+            Assert.False(_viewModel.CheckAccessToMethod(new MethodConfig { Server = "no url", Sector = 42, Key = "secret" }));
+        }
+    }
+}
