@@ -5,12 +5,17 @@ using System.Reactive.Disposables;
 using LazyCache;
 using LazyCache.Providers;
 using Microsoft.Extensions.Caching.Memory;
+using Autofac;
+using Plugin.App.Interfaces;
+using Plugin.App.Wpf.ViewModels.Configs;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Payments;
 using Resto.Front.Api.Data.Security;
 using Resto.Front.Api.UI;
 using ReactiveUI;
 using Serilog;
+using Serilog.Core;
+using Serilog.Events;
 using Xunit;
 
 // The tests share PluginContext.Container, so they run one at a time.
@@ -35,8 +40,14 @@ namespace Plugin.Tests
         public void Dispose() => System.IO.Directory.Delete(Directory, true);
     }
 
-    public static class TestLogger
+    public sealed class TestLogger : ILogEventSink
     {
+        public List<LogEvent> Events { get; } = new List<LogEvent>();
+
+        public void Emit(LogEvent logEvent) => Events.Add(logEvent);
+
+        public ILogger Logger => new LoggerConfiguration().WriteTo.Sink(this).CreateLogger();
+
         public static ILogger Create() => new LoggerConfiguration().CreateLogger();
     }
 
@@ -90,5 +101,41 @@ namespace Plugin.Tests
     public sealed class TestScreen : IScreen
     {
         public RoutingState Router => null;
+    }
+
+    /// <summary>
+    /// Stands in for the screens, which need WPF: it records what was asked of it.
+    /// </summary>
+    public sealed class TestViewService : IViewService
+    {
+        public List<(string screen, IViewManager viewManager)> Shown { get; } = new List<(string, IViewManager)>();
+
+        public Exception Failure { get; set; }
+
+        public Action<Func<bool>, Action, Action> WaitPayment { get; set; }
+
+        public IContainer Container => null;
+
+        public void ShowUiConfiguratorDialog(IViewManager viewManager) => Show("theme", viewManager);
+
+        public void ShowMethodConfiguratorDialog(IViewManager viewManager) => Show("settings", viewManager);
+
+        public GuestQrViewModel ShowGuestQr(string qrCodeString)
+        {
+            Shown.Add(("qr " + qrCodeString, null));
+            return null;
+        }
+
+        public void ShowWaitPaymentDialog(Func<bool> isPaid, Action onPaid, Action onCancel) => WaitPayment(isPaid, onPaid, onCancel);
+
+        private void Show(string screen, IViewManager viewManager)
+        {
+            Shown.Add((screen, viewManager));
+
+            if (Failure != null)
+            {
+                throw Failure;
+            }
+        }
     }
 }

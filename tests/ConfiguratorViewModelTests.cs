@@ -7,19 +7,20 @@ using Autofac;
 using Clients.Method.Models;
 using MethodServer;
 using Plugin.App;
+using Plugin.App.Models;
 using Plugin.App.Wpf.ViewModels.Configs;
 using Plugin.Sdk.Services;
 using Xunit;
 
 namespace Plugin.Tests
 {
-    public class MethodConfiguratorViewModelTests : IDisposable
+    public class ConfiguratorViewModelTests : IDisposable
     {
         private readonly TestIntegrationService _integration = new TestIntegrationService();
 
         private readonly MethodConfiguratorViewModel _viewModel;
 
-        public MethodConfiguratorViewModelTests()
+        public ConfiguratorViewModelTests()
         {
             var builder = new ContainerBuilder();
             MethodPlugin.RegisterServices(builder, new TestOperationService(), _integration);
@@ -64,6 +65,50 @@ namespace Plugin.Tests
         {
             Assert.False(_viewModel.CheckAccessToMethod(Config(FreePort(), "secret")));
             Assert.False(_viewModel.CheckAccessToMethod(new MethodConfig { Server = "no url", Sector = 42, Key = "secret" }));
+        }
+    
+        [Fact]
+        public void LoadConfig_FillsTheFieldsFromTheConfigurationService()
+        {
+            PluginContext.Container.Resolve<BaseConfigurationService<MethodConfig>>().Save(Config(8080, "secret"));
+
+            _viewModel.LoadConfigCommand.Execute().Wait();
+
+            Assert.Equal(("http://127.0.0.1:8080", "ref", "secret", 42L),
+                (_viewModel.Server, _viewModel.MtdRef, _viewModel.Key, _viewModel.Sector));
+        }
+
+        [Fact]
+        public void SaveConfigCommand_CanExecuteOnlyWhileServerKeyAndMtdRefAreFilledAndSectorIsAboveZero()
+        {
+            ICommand save = _viewModel.SaveConfigCommand;
+            Assert.False(save.CanExecute(null));
+
+            _viewModel.Server = "http://127.0.0.1:8080";
+            _viewModel.Key = "secret";
+            _viewModel.MtdRef = "ref";
+            Assert.False(save.CanExecute(null));
+
+            _viewModel.Sector = 1;
+            Assert.True(save.CanExecute(null));
+
+            _viewModel.MtdRef = "";
+            Assert.False(save.CanExecute(null));
+        }
+
+        [Fact]
+        public void ThemeScreen_LoadConfig_SetsDarkModeFromTheStoredConfig()
+        {
+            var configurationService = PluginContext.Container.Resolve<BaseConfigurationService<UiConfig>>();
+            var viewModel = new UiConfiguratorViewModel(TestLogger.Create(), configurationService, new TestScreen(), new TestViewManager());
+
+            configurationService.Save(new UiConfig { DarkMode = true });
+            viewModel.LoadConfigCommand.Execute().Wait();
+            Assert.True(viewModel.DarkMode);
+
+            configurationService.Save(new UiConfig { DarkMode = false });
+            viewModel.LoadConfigCommand.Execute().Wait();
+            Assert.False(viewModel.DarkMode);
         }
     }
 }
