@@ -26,6 +26,11 @@ namespace Plugin.App
     /// </summary>
     public sealed class MethodPlugin : IFrontPlugin
     {
+        /// <summary>
+        /// The app's classes marked [Precreation].
+        /// </summary>
+        private static readonly Type[] PrecreatedTypes = FindPrecreatedTypes();
+
         private readonly CompositeDisposable _disposables;
 
         public MethodPlugin()
@@ -59,7 +64,7 @@ namespace Plugin.App
             builder.RegisterType<MethodPurchaseService>().As<IMethodPurchaseService>().SingleInstance();
             builder.RegisterType<ViewService>().As<IViewService>().SingleInstance();
             builder.RegisterType<PurchaseClient>().As<IPurchaseClient>();
-            builder.RegisterTypes(GetPrecreatedTypes()).AsSelf().SingleInstance();
+            builder.RegisterTypes(PrecreatedTypes).AsSelf().SingleInstance();
         }
 
         /// <summary>
@@ -71,7 +76,7 @@ namespace Plugin.App
             var disposables = new CompositeDisposable();
             var operationService = container.Resolve<IOperationService>();
 
-            foreach (var type in GetPrecreatedTypes())
+            foreach (var type in PrecreatedTypes)
             {
                 var instance = container.Resolve(type);
 
@@ -94,10 +99,7 @@ namespace Plugin.App
             return disposables;
         }
 
-        /// <summary>
-        /// The app's classes marked [Precreation].
-        /// </summary>
-        private static Type[] GetPrecreatedTypes()
+        private static Type[] FindPrecreatedTypes()
         {
             Type[] types;
 
