@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reactive.Linq;
@@ -61,10 +62,26 @@ namespace Plugin.Tests
         }
 
         [Fact]
-        public void CheckAccessToMethod_FailsWhenNothingListensOrServerIsNoUrl()
+        public void CheckAccessToMethod_FailsWhenNothingListensServerIsNoUrlOrTheAnswerIsNoJson()
         {
             Assert.False(_viewModel.CheckAccessToMethod(Config(FreePort(), "secret")));
             Assert.False(_viewModel.CheckAccessToMethod(new MethodConfig { Server = "no url", Sector = 42, Key = "secret" }));
+
+            var port = FreePort();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+                listener.Start();
+                listener.GetContextAsync().ContinueWith(context =>
+                {
+                    using (var writer = new StreamWriter(context.Result.Response.OutputStream))
+                    {
+                        writer.Write("<html>Not the Method service</html>");
+                    }
+                });
+
+                Assert.False(_viewModel.CheckAccessToMethod(Config(port, "secret")));
+            }
         }
     
         [Fact]

@@ -9,13 +9,15 @@ using Autofac.Core;
 namespace Splat.Autofac
 {
     /// <summary>
-    /// Before <see cref="SetLifetimeScope"/> what is registered goes into the builder; after it,
-    /// services and their contracts are resolved from the scope, and what is registered then goes
-    /// into a nested scope.
+    /// Before <see cref="SetLifetimeScope"/> what is registered goes into the builder, and services
+    /// are answered from what has been registered so far; after it, services and their contracts
+    /// are resolved from the scope, and what is registered then goes into a nested scope.
     /// </summary>
     public class AutofacDependencyResolver : IDependencyResolver
     {
         private readonly ContainerBuilder _builder;
+
+        private readonly Dictionary<(Type, string), List<Func<object>>> _registrations = new Dictionary<(Type, string), List<Func<object>>>();
 
         private ILifetimeScope _lifetimeScope;
 
@@ -38,7 +40,9 @@ namespace Splat.Autofac
         {
             if (_lifetimeScope is null)
             {
-                return Enumerable.Empty<object>();
+                return _registrations.TryGetValue((serviceType ?? typeof(NullServiceType), contract), out var factories)
+                    ? factories.Select(factory => factory()).ToArray()
+                    : Enumerable.Empty<object>();
             }
 
             var enumerableType = typeof(IEnumerable<>).MakeGenericType(serviceType ?? typeof(NullServiceType));
@@ -53,7 +57,7 @@ namespace Splat.Autofac
         {
             if (_lifetimeScope is null)
             {
-                return false;
+                return _registrations.ContainsKey((serviceType ?? typeof(NullServiceType), contract));
             }
 
             var type = serviceType ?? typeof(NullServiceType);
@@ -84,6 +88,13 @@ namespace Splat.Autofac
             if (_lifetimeScope is null)
             {
                 Add(_builder);
+
+                if (!_registrations.TryGetValue((type, contract), out var factories))
+                {
+                    _registrations[(type, contract)] = factories = new List<Func<object>>();
+                }
+
+                factories.Add(factory);
             }
             else
             {

@@ -20,8 +20,8 @@ namespace Clients.Method
         }
 
         /// <summary>
-        /// Asks the service at Server for a short pay link; null when it refuses, isn't there, or
-        /// Server is no valid URL.
+        /// Asks the service at Server for a short pay link; null when it refuses, isn't there,
+        /// answers with no JSON, or Server is no valid URL.
         /// </summary>
         public string GetShortLink()
         {
@@ -44,7 +44,7 @@ namespace Clients.Method
                     return (string) JObject.Parse(answer)["link"];
                 }
             }
-            catch (Exception e) when (e is WebException || e is UriFormatException)
+            catch (Exception e) when (e is WebException || e is UriFormatException || e is JsonReaderException)
             {
                 return null;
             }

@@ -17,9 +17,9 @@ namespace Plugin.App.Wpf.ViewModels.Configs
 {
 	/// <summary>
 	/// Cashier-side wait dialog: polls the supplied isPaid check and closes itself once payment is
-	/// confirmed or the cashier cancels.
+	/// confirmed or the cashier cancels; disposing it ends the timers.
 	/// </summary>
-	public partial class WaitPaymentViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger
+	public partial class WaitPaymentViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger, IDisposable
 	{
 		private readonly CompositeDisposable _disposables;
 		
@@ -81,7 +81,7 @@ namespace Plugin.App.Wpf.ViewModels.Configs
 					if (isPaid)
 					{
 						// The timer keeps firing after a true result, so PaidCommand can be
-						// executed again on later ticks until the subscription ends.
+						// executed again on later ticks until the view model is disposed.
 						Observable.RunAsync(PaidCommand.Execute(), CancellationToken.None);
 					}
 				}));
@@ -143,6 +143,14 @@ namespace Plugin.App.Wpf.ViewModels.Configs
 						_onPaid.Invoke();
 						Dispatcher.Invoke(() => { ((AppRouterScreen) HostScreen).View.Close(); });
 					}), RxApp.MainThreadScheduler);
+		}
+
+		/// <summary>
+		/// Ends the timers and the error logging, once the dialog is closed.
+		/// </summary>
+		public void Dispose()
+		{
+			_disposables.Dispose();
 		}
     }
 }

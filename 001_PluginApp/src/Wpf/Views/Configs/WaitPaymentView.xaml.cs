@@ -31,6 +31,8 @@ namespace Plugin.App.Wpf.Views.Configs
             {
                 this.OneWayBind(ViewModel, x => x.Timer, x => x.TimerText.Text, timer => timer.ToString(@"hh\:mm\:ss")).DisposeWith(d);
                 this.BindCommand(ViewModel, x => x.CancelCommand, x => x.CancelButton).DisposeWith(d);
+                // The dialog deactivates the view when it closes, and the polling ends with it.
+                ViewModel.DisposeWith(d);
             });
 
             // Set UI theme.
