@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reactive.Disposables;
 using Plugin.App;
 using Resto.Front.Api;
@@ -56,25 +57,26 @@ namespace Host
                         break;
                     }
 
+                    // The payment type that the plug-in registered last.
+                    var paymentSystem = operations.PaymentSystems.LastOrDefault();
+
                     try
                     {
                         if (int.TryParse(words[0], out var number) && number >= 1 && number <= operations.Buttons.Count)
                         {
                             operations.Buttons[number - 1].callback((viewManager, null));
                         }
-                        else if (words[0] == "pay" && words.Length == 2 && operations.PaymentSystems.Count > 0
+                        else if (words[0] == "pay" && words.Length == 2 && paymentSystem != null
                                  && decimal.TryParse(words[1], NumberStyles.Number, CultureInfo.InvariantCulture, out var sum))
                         {
                             var context = new PaymentDataContext();
-                            operations.PaymentSystems[operations.PaymentSystems.Count - 1].Pay(sum, null, null, Guid.NewGuid(), null, null,
-                                operations, null, viewManager, context);
+                            paymentSystem.Pay(sum, null, null, Guid.NewGuid(), null, null, operations, null, viewManager, context);
                             (lastPayment, lastSum) = (context, sum);
                             Console.WriteLine($"Оплата сохранена: {context.GetCustomData()}");
                         }
-                        else if (words[0] == "refund" && lastPayment != null && operations.PaymentSystems.Count > 0)
+                        else if (words[0] == "refund" && lastPayment != null && paymentSystem != null)
                         {
-                            operations.PaymentSystems[operations.PaymentSystems.Count - 1].ReturnPayment(lastSum, null, Guid.Empty,
-                                Guid.NewGuid(), null, null, null, viewManager, lastPayment);
+                            paymentSystem.ReturnPayment(lastSum, null, Guid.Empty, Guid.NewGuid(), null, null, null, viewManager, lastPayment);
                             Console.WriteLine("Возврат выполнен.");
                         }
                         else

@@ -38,14 +38,16 @@ namespace Splat.Autofac
 
         public IEnumerable<object> GetServices(Type serviceType, string contract = null)
         {
+            var type = serviceType ?? typeof(NullServiceType);
+
             if (_lifetimeScope is null)
             {
-                return _registrations.TryGetValue((serviceType ?? typeof(NullServiceType), contract), out var factories)
+                return _registrations.TryGetValue((type, contract), out var factories)
                     ? factories.Select(factory => factory()).ToArray()
                     : Enumerable.Empty<object>();
             }
 
-            var enumerableType = typeof(IEnumerable<>).MakeGenericType(serviceType ?? typeof(NullServiceType));
+            var enumerableType = typeof(IEnumerable<>).MakeGenericType(type);
             var services = contract is null
                 ? _lifetimeScope.Resolve(enumerableType)
                 : _lifetimeScope.ResolveNamed(contract, enumerableType);
@@ -55,12 +57,12 @@ namespace Splat.Autofac
 
         public bool HasRegistration(Type serviceType, string contract = null)
         {
+            var type = serviceType ?? typeof(NullServiceType);
+
             if (_lifetimeScope is null)
             {
-                return _registrations.ContainsKey((serviceType ?? typeof(NullServiceType), contract));
+                return _registrations.ContainsKey((type, contract));
             }
-
-            var type = serviceType ?? typeof(NullServiceType);
 
             return contract is null
                 ? _lifetimeScope.IsRegistered(type)
