@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reactive.Disposables;
 using System.Reflection;
+using System.Windows;
 using Autofac;
 using Clients.Method;
 using Clients.Method.Interfaces;
@@ -119,6 +120,12 @@ namespace Plugin.App
         public void Dispose()
         {
             _disposables.Dispose();
+
+            // The first window started the plug-in's WPF UI thread, which lives until it is shut down.
+            if (Application.Current is not null)
+            {
+                ViewExtensions.Shutdown(Application.Current);
+            }
         }
     }
 }
