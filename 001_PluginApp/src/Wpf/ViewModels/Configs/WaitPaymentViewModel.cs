@@ -63,25 +63,24 @@ namespace Plugin.App.Wpf.ViewModels.Configs
 				_logger.Error(ex, ex.Message);
 			}));
 			
-			// Ticks once a second from zero on the UI scheduler, so Timer shows elapsed waiting
-			// time; after 65 ticks it reads 00:01:05.
-			disposables.Add(Observable.Timer(TimeSpan.FromSeconds(0), TimeSpan.FromSeconds(1), RxApp.MainThreadScheduler)
+			// Ticks once a second, the first a second after the dialog opens, on the UI scheduler,
+			// so Timer shows elapsed waiting time; after 65 ticks it reads 00:01:05.
+			disposables.Add(Observable.Timer(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1), RxApp.MainThreadScheduler)
 				.Subscribe(_ =>
 				{
 					Timer += TimeSpan.FromSeconds(1);
 				}));
 			
-			// First poll after 5 seconds, then every 3 seconds. isPaid runs on the UI scheduler,
-			// so a blocking check stalls the dialog for its duration.
+			// First poll after 5 seconds, then every 3 seconds until a check says paid. isPaid runs
+			// on the UI scheduler, so a blocking check stalls the dialog for its duration.
 			disposables.Add(Observable.Timer(TimeSpan.FromSeconds(5), TimeSpan.FromSeconds(3), RxApp.MainThreadScheduler)
-				.Subscribe(x =>
+				.Select(_ => _isPaid.Invoke())
+				// The polling ends with the first true result, so PaidCommand runs once.
+				.TakeUntil(isPaid => isPaid)
+				.Subscribe(isPaid =>
 				{
-					var isPaid = _isPaid.Invoke();
-
 					if (isPaid)
 					{
-						// The timer keeps firing after a true result, so PaidCommand can be
-						// executed again on later ticks until the view model is disposed.
 						Observable.RunAsync(PaidCommand.Execute(), CancellationToken.None);
 					}
 				}));
