@@ -49,7 +49,7 @@ namespace Plugin.Sdk.Wpf.Controls
                 // IsEnabled is itself an observable that Click swaps out, so WhenAnyObservable
                 // follows whichever stream is current.
                 this.WhenAnyObservable(vm => vm.ViewModel.IsEnabled)
-                    .BindTo(this, v => v.MainButton.IsEnabled);
+                    .BindTo(this, v => v.MainButton.IsEnabled).DisposeWith(disposable);
             });
 
             // Загружаем ресурсы стилей темы приложения.
@@ -118,8 +118,9 @@ namespace Plugin.Sdk.Wpf.Controls
                 // ClickCommand is rebuilt so the button keeps running Click, which runs the new
                 // Command and then the countdown.
                 vm.ClickCommand = ReactiveCommand.CreateFromObservable(() => vm.Click());
-                // A null command set here makes this line throw.
-                vm.IsEnabled = vm.Command.CanExecute;
+                // A null command, as when the binding has no source yet, leaves IsEnabled null,
+                // which WhenAnyObservable follows as an empty stream.
+                vm.IsEnabled = vm.Command?.CanExecute;
             }
         }
     }

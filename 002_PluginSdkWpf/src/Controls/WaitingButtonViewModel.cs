@@ -73,7 +73,7 @@ namespace Plugin.Sdk.Wpf.Controls
                     {
                         // Runs even on failure so the button always goes back to following
                         // Command's CanExecute.
-                        _view.Dispatcher.Invoke(() => { IsEnabled = Command.CanExecute; });
+                        _view.Dispatcher.Invoke(() => { IsEnabled = Command?.CanExecute; });
                     }
                 }), RxApp.MainThreadScheduler);
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows;
 using Autofac;
@@ -119,8 +120,9 @@ namespace Plugin.Sdk.Wpf.Extensions
             // parameter with that name receives it.
             parameters = parameters.Append(new NamedParameter("screen", appRouter.ViewModel)).AsArray();
 
-            // Navigating to the view model makes RoutedViewHost show its paired view.
-            appRouter.ViewModel.Router.Navigate.Execute(result = container.Resolve<T>(parameters));
+            // Navigating to the view model makes RoutedViewHost show its paired view. Execute only
+            // navigates once its result is subscribed.
+            appRouter.ViewModel.Router.Navigate.Execute(result = container.Resolve<T>(parameters)).Subscribe();
 
             if (screen is not null)
             {
