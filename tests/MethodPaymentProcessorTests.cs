@@ -1,6 +1,6 @@
 using System;
 using Newtonsoft.Json.Linq;
-using Plugin.App.Handlers.PymentProcessors;
+using Plugin.App.Handlers.PaymentProcessors;
 using Plugin.App.Services;
 using Resto.Front.Api.Exceptions;
 using Xunit;

@@ -1,7 +1,7 @@
 using System.Linq;
 using Autofac;
 using Plugin.App;
-using Plugin.App.Handlers.PymentProcessors;
+using Plugin.App.Handlers.PaymentProcessors;
 using Xunit;
 
 namespace Plugin.Tests

@@ -16,7 +16,7 @@ using Newtonsoft.Json;
 using Plugin.App.Wpf.ViewModels.Configs;
 using Serilog;
 
-namespace Plugin.App.Handlers.PymentProcessors
+namespace Plugin.App.Handlers.PaymentProcessors
 {
     /// <summary>
     /// Процессор оплаты
