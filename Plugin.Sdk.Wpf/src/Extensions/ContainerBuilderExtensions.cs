@@ -25,7 +25,6 @@ namespace Plugin.Sdk.Wpf.Extensions
             foreach (var serviceType in assembly.GetExportedTypes().Where(type => type.Name.EndsWith("ResourceService") && !type.IsAbstract && !type.IsInterface))
             {
                 var baseType = serviceType.BaseType;
-                serviceType.GetInterfaces().FirstOrDefault(type => type.Name == "I" + serviceType.Name);
 
                 // The match is by name prefix, so only types deriving directly from
                 // BaseResourceService are registered; deeper subclasses are skipped.

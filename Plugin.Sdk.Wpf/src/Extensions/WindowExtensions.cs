@@ -71,20 +71,20 @@ namespace Plugin.Sdk.Wpf.Extensions
             var windowStartupLocation = view.WindowStartupLocation;
             var windowState = view.WindowState;
             // SingleOrDefault throws if more than one POS process with this name is running.
-            var runningProcesses = Process.GetProcessesByName(IikoFrontProcessName).SingleOrDefault();
+            var frontProcess = Process.GetProcessesByName(IikoFrontProcessName).SingleOrDefault();
 
             view.Loaded += ViewOnLoaded;
 
             void ViewOnLoaded(object sender, RoutedEventArgs e)
             {
                 // Without a running POS process the window opens as a normal top-level window.
-                if (runningProcesses is not null)
+                if (frontProcess is not null)
                 {
                     // Задаём родительский процесс
-                    IntPtr Handle = runningProcesses.MainWindowHandle;
+                    IntPtr parentHandle = frontProcess.MainWindowHandle;
                     // The WPF window handle exists only after loading, which is why reparenting
                     // happens inside Loaded.
-                    SetParent(new WindowInteropHelper(view).Handle, Handle);
+                    SetParent(new WindowInteropHelper(view).Handle, parentHandle);
 
                     // Восстанавливаем параметры показа
                     view.WindowState = windowState;

@@ -14,7 +14,7 @@ namespace Plugin.Sdk.Wpf.Validators
         public CardNumberValidator()
         {
             // The rule fixes the required length of the card number and rejects empty input.
-            RuleFor(item => item).Length(00010).NotEmpty().NotNull();
+            RuleFor(item => item).Length(10).NotEmpty().NotNull();
         }
 
         #endregion

@@ -58,7 +58,7 @@ namespace Plugin.App.Services
 
 			if (screen == null)
 			{
-				_logger.Information($"Гостевой экран отсутствует, вывод QR кода для гостя не производится.");
+				_logger.Information("Гостевой экран отсутствует, вывод QR кода для гостя не производится.");
 				
 				return null;
 			}

@@ -55,11 +55,11 @@ namespace Plugin.Sdk.Wpf.Converters.Presenters
 		/// <summary>
 		///     Конвертировать
 		/// </summary>
-		public string Convert(string phone)
+		public string Convert(string date)
 		{
-			return TryConvert(phone, typeof(string), null, out var result)
+			return TryConvert(date, typeof(string), null, out var result)
 				? (string) result
-				: phone;
+				: date;
 		}
 
 		/// <summary>

@@ -93,7 +93,7 @@ namespace Plugin.App.Handlers.PaymentProcessors
 				        // after the modal dialog returns.
 				        paymentData.Success = false;
 				        
-				        paymentData.ErrorMessage = $"Оплата была отменена.";
+				        paymentData.ErrorMessage = "Оплата была отменена.";
 				        
 				        if (viewModel != null)
 				        {

@@ -44,24 +44,22 @@ namespace Plugin.App.Wpf.ViewModels.Configs
 			
 			SetCancelStateCommand = ReactiveCommand.CreateFromObservable(SetCancelState);
 			
-			var disposables = new CompositeDisposable();
+			_disposables = new CompositeDisposable();
 
-			disposables.Add(GenerateQrCodeCommand.ThrownExceptions.Subscribe(ex =>
+			_disposables.Add(GenerateQrCodeCommand.ThrownExceptions.Subscribe(ex =>
 			{
 				_logger.Error(ex, ex.Message);
 			}));
 			
-			disposables.Add(SetPaidStateCommand.ThrownExceptions.Subscribe(ex =>
+			_disposables.Add(SetPaidStateCommand.ThrownExceptions.Subscribe(ex =>
 			{
 				_logger.Error(ex, ex.Message);
 			}));
 			
-			disposables.Add(SetCancelStateCommand.ThrownExceptions.Subscribe(ex =>
+			_disposables.Add(SetCancelStateCommand.ThrownExceptions.Subscribe(ex =>
 			{
 				_logger.Error(ex, ex.Message);
 			}));
-
-			_disposables = disposables;
 		}
 
 		[Reactive]

@@ -232,7 +232,7 @@ namespace Plugin.App.Wpf.ViewModels.Configs
                         // the entries can be corrected.
                         NotificationDialog.ShowDialog(
                             "Ошибка", 
-                            $"Система Method не активирована. Вернитесь на предыдущий шаг и проверьте корректность введенных данных.",
+                            "Система Method не активирована. Вернитесь на предыдущий шаг и проверьте корректность введенных данных.",
                             "Назад");
                         return;
                     }

@@ -51,21 +51,21 @@ namespace Plugin.App.Wpf.ViewModels.Configs
 			
 			PaidCommand = ReactiveCommand.CreateFromObservable(Paid);
 			
-			var disposables = new CompositeDisposable();
+			_disposables = new CompositeDisposable();
 
-			disposables.Add(CancelCommand.ThrownExceptions.Subscribe(ex =>
+			_disposables.Add(CancelCommand.ThrownExceptions.Subscribe(ex =>
 			{
 				_logger.Error(ex, ex.Message);
 			}));
 			
-			disposables.Add(PaidCommand.ThrownExceptions.Subscribe(ex =>
+			_disposables.Add(PaidCommand.ThrownExceptions.Subscribe(ex =>
 			{
 				_logger.Error(ex, ex.Message);
 			}));
 			
 			// Ticks once a second, the first a second after the dialog opens, on the UI scheduler,
 			// so Timer shows elapsed waiting time; after 65 ticks it reads 00:01:05.
-			disposables.Add(Observable.Timer(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1), RxApp.MainThreadScheduler)
+			_disposables.Add(Observable.Timer(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1), RxApp.MainThreadScheduler)
 				.Subscribe(_ =>
 				{
 					Timer += TimeSpan.FromSeconds(1);
@@ -73,7 +73,7 @@ namespace Plugin.App.Wpf.ViewModels.Configs
 			
 			// First poll after 5 seconds, then every 3 seconds until a check says paid. isPaid runs
 			// on the UI scheduler, so a blocking check stalls the dialog for its duration.
-			disposables.Add(Observable.Timer(TimeSpan.FromSeconds(5), TimeSpan.FromSeconds(3), RxApp.MainThreadScheduler)
+			_disposables.Add(Observable.Timer(TimeSpan.FromSeconds(5), TimeSpan.FromSeconds(3), RxApp.MainThreadScheduler)
 				.Select(_ => _isPaid.Invoke())
 				// The polling ends with the first true result, so PaidCommand runs once.
 				.TakeUntil(isPaid => isPaid)
@@ -84,8 +84,6 @@ namespace Plugin.App.Wpf.ViewModels.Configs
 						Observable.RunAsync(PaidCommand.Execute(), CancellationToken.None);
 					}
 				}));
-
-			_disposables = disposables;
         }
 
 		[Reactive]
